@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class M_Asteroid : MonoBehaviour
+{
+    private Rigidbody myRigidbody;
+
+    private void Start()
+    {
+        myRigidbody = GetComponent<Rigidbody>();
+
+        myRigidbody.useGravity = false;
+        myRigidbody.angularDamping = 0;
+        myRigidbody.linearVelocity = Random.Range(0.1f, 0.3f) * Random.insideUnitSphere;
+        myRigidbody.angularVelocity = Random.Range(0.1f, 0.3f) * Random.insideUnitSphere;
+
+        enabled = false;
+    }
+}
