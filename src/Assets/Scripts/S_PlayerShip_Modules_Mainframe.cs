@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class S_PlayerShip_Modules_Mainframe : MonoBehaviour
+{
+}

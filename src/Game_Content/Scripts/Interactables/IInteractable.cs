@@ -1,0 +1,6 @@
+public interface IInteractable
+{
+    bool CanInteract();
+    void OnHover();
+    void OnPress();
+}
