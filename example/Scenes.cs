@@ -122,14 +122,14 @@ public static class Scenes
         S_Interactables_BasicLever generatorLever = Lever("PlayerShip_Lever_Generator", S_Interactables_BasicLever.LeverType.Generator, true, 1.1f, 0);
         S_Interactables_BasicLever detectorLever = Lever("PlayerShip_Lever_Detector", S_Interactables_BasicLever.LeverType.Detector, false, -1.1f, 0);
         S_Interactables_BasicLever thrusterLever = Lever("PlayerShip_Lever_Thruster", S_Interactables_BasicLever.LeverType.Thruster, false, 0.78f, 0.78f);
-        S_Interactables_BasicLever insideLever = Lever("PlayerShip_Lever_VoidChamberInsideShip", S_Interactables_BasicLever.LeverType.VoidChamber_InsideShip, false, 2, -3.2f);
-        S_Interactables_BasicLever outsideLever = Lever("PlayerShip_Lever_VoidChamberGoOutside", S_Interactables_BasicLever.LeverType.VoidChamber_OutsideShip, false, 2, -6.2f);
+        S_Interactables_BasicLever insideLever = Lever("PlayerShip_Lever_VoidChamberInsideShip", S_Interactables_BasicLever.LeverType.VoidChamber_InsideShip, false, 1.3f, -3.2f);
+        S_Interactables_BasicLever outsideLever = Lever("PlayerShip_Lever_VoidChamberGoOutside", S_Interactables_BasicLever.LeverType.VoidChamber_OutsideShip, false, 1.3f, -6.2f);
         Deposit("PlayerShip_OilStation_Deposit", S_Interactables_ResourceDeposit.ResourceType.Oil, -0.78f, 0.78f);
         Deposit("PlayerShip_OilStation_DrinkingPoint", S_Interactables_ResourceDeposit.ResourceType.OilDrinking, -0.78f, -0.78f);
         Deposit("PlayerShip_Generator_EnergyDeposit", S_Interactables_ResourceDeposit.ResourceType.Energy, 0.78f, -0.78f);
         ship.weakPointTargets = new System.Collections.Generic.List<Transform>
         {
-            WeakPoint("PlayerShip_WeakPoint_Detector", S_PlayerShipWeakPoint.WeakPointType.Detector, 0, 1.2f, -1.1f).transform,
+            WeakPoint("PlayerShip_WeakPoint_Detector", S_PlayerShipWeakPoint.WeakPointType.Detector, 1.1f, 0.6f, 0).transform,
             WeakPoint("PlayerShip_WeakPoint_Generator", S_PlayerShipWeakPoint.WeakPointType.Generator, 5.5f, 1, 2).transform,
             WeakPoint("PlayerShip_WeakPoint_Thruster", S_PlayerShipWeakPoint.WeakPointType.Thruster, -5.5f, 1, 2).transform,
         };
@@ -237,6 +237,7 @@ public static class Scenes
         general.s_firstPersonController = walking;
         walking.playerCamera = camera.transform;
         Set(walking, "groundMask", (LayerMask)1);
+        Set(walking, "jumpForce", 0.5f);
         BRIDAVAN_FirstPersonControllerRigidbodyInSpace inSpace = player.AddComponent<BRIDAVAN_FirstPersonControllerRigidbodyInSpace>();
         general.s_FirstPersonControllerInSpace = inSpace;
         inSpace.enabled = false;
