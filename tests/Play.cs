@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -16,6 +15,11 @@ static class Play
         return S_GeneralControl.instance;
     }
 
-    public static string Run(params string[] commands) => commands.Select(Host.Run).Last();
+    public static string Run(params string[] commands)
+    {
+        string state = null;
+        foreach (string command in commands) state = Host.Run(command);
+        return state;
+    }
     public static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
 }
