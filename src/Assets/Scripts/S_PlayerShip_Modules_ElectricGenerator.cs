@@ -1,42 +1,7 @@
-using UnityEngine;
-
-public class S_PlayerShip_Modules_ElectricGenerator : MonoBehaviour
+public class S_PlayerShip_Modules_ElectricGenerator : S_PlayerShip_Module
 {
-    public bool moduleEnabled = true;
-    [Range(0, 100)]
-    public float systemHealth = 100;
-
-    public S_Interactables_BasicLever moduleLever;
-
-    void Start()
-    {
-        moduleLever.OnLeverStateChanged += LeverHasChanged;
-        moduleLever.SetLeverStateNoNotify(moduleEnabled);
-    }
-
-    void OnDestroy()
-    {
-        moduleLever.OnLeverStateChanged -= LeverHasChanged;
-    }
-
-    public void LeverHasChanged(bool state)
-    {
-        moduleEnabled = state;
-    }
-
     public bool HasElectricity()
     {
         return moduleEnabled && systemHealth > 0;
-    }
-
-    public bool IsSystemRead()
-    {
-        return systemHealth > 0 && moduleEnabled;
-    }
-
-    public void DealDamage(float damage)
-    {
-        systemHealth -= damage;
-        if (systemHealth < 0) { systemHealth = 0; }
     }
 }

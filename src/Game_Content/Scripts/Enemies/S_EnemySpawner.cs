@@ -79,7 +79,7 @@ public class S_EnemySpawner : MonoBehaviour
 
         // Spawn the enemy
         float randomDistance = Random.Range(minSpawnDistanceFromPlayer, maxSpawnDistanceFromPlayer);
-        spawnPosition = playerTransform.position + Random.insideUnitSphere * randomDistance;
+        spawnPosition = playerTransform.position + Random.insideUnitSphere.normalized * randomDistance;
 
         GameObject newEnemy = Instantiate(enemyPrefab, spawnPosition.Value, Quaternion.identity, transform);
         spawnedEnemies.Add(newEnemy);
