@@ -344,6 +344,7 @@ public static class Scenes
         Rigidbody voidmiteBody = voidmite.AddComponent<Rigidbody>();
         voidmiteBody.useGravity = false;
         voidmiteBody.freezeRotation = true;
+        voidmiteBody.linearDamping = 3;
         M_Voidmite mite = voidmite.AddComponent<M_Voidmite>();
         Set(mite, "rB", voidmiteBody);
         Set(mite, "skullModel", Obj("Voidmite_Skull", voidmite.transform).transform);

@@ -126,6 +126,7 @@ public class BRIDAVAN_FirstPersonControllerRigidbody : MonoBehaviour
         if (rb == null) { rb=GetComponent<Rigidbody>(); }
         if (capsuleCollider == null) { capsuleCollider =GetComponent<CapsuleCollider>(); }
 
+        moveDirection = Vector3.zero;
         capsuleCollider.enabled = true;
         boxCollider.enabled = false;
         rb.isKinematic = false;

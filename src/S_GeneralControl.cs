@@ -31,7 +31,11 @@ public class S_GeneralControl : MonoBehaviour
     void AliveStatusChanged(bool isAlive)
     {
         // the player respawns inside the ship
-        if (isAlive) { currentControlMode = CurrentControlMode.FirstPerson_InsideShip; }
+        if (isAlive)
+        {
+            if (currentControlMode == CurrentControlMode.FirstPerson_OutsideShip) { sfx.ReturnToShip(); }
+            currentControlMode = CurrentControlMode.FirstPerson_InsideShip;
+        }
     }
 
     public void PlayerIsOutsideTheShipSomehow()
