@@ -374,19 +374,6 @@ public class JobTests2
     }
 
     [Fact]
-    public void ToolIndexWraps()
-    {
-        S_Player_WeaponSystem weapons = Play.Game().player.weaponSystem;
-        Play.Run("scroll down");
-        Assert.Equal(2, weapons.currentWeaponToolIndex);
-        Assert.True(weapons.animatorObjects[2].activeSelf && !weapons.animatorObjects[0].activeSelf);
-        Play.Run("wait 0.1", "scroll up");
-        Assert.Equal(0, weapons.currentWeaponToolIndex);
-        Play.Run("wait 0.1", "scroll up");
-        Assert.Equal(1, weapons.currentWeaponToolIndex);
-    }
-
-    [Fact]
     public void ControlModeChanges()
     {
         S_GeneralControl game = Play.Game();

@@ -10,20 +10,14 @@ public struct Vector2
     public float x, y;
     public Vector2(float x, float y) { this.x = x; this.y = y; }
     public static Vector2 zero => new Vector2(0, 0);
-    public static Vector2 one => new Vector2(1, 1);
     public float magnitude => Mathf.Sqrt(x * x + y * y);
-    public Vector2 normalized => magnitude > 1e-5f ? this * (1 / magnitude) : zero;
-    public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
-    public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
     public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-    public static Vector2 operator *(float d, Vector2 a) => a * d;
 }
 
 public struct Vector3
 {
     public float x, y, z;
     public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-    public Vector3(float x, float y) : this(x, y, 0) { }
     public static Vector3 zero => new Vector3(0, 0, 0);
     public static Vector3 one => new Vector3(1, 1, 1);
     public static Vector3 up => new Vector3(0, 1, 0);
@@ -31,7 +25,6 @@ public struct Vector3
     public static Vector3 left => new Vector3(-1, 0, 0);
     public static Vector3 right => new Vector3(1, 0, 0);
     public static Vector3 forward => new Vector3(0, 0, 1);
-    public static Vector3 back => new Vector3(0, 0, -1);
 
     public float this[int i]
     {
@@ -42,7 +35,6 @@ public struct Vector3
     public float sqrMagnitude => x * x + y * y + z * z;
     public float magnitude => Mathf.Sqrt(sqrMagnitude);
     public Vector3 normalized => magnitude > 1e-5f ? this / magnitude : zero;
-    public void Normalize() => this = normalized;
 
     public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
     public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
@@ -60,8 +52,6 @@ public struct Vector3
     public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
     public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
     public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-    public static Vector3 Min(Vector3 a, Vector3 b) => new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z));
-    public static Vector3 Max(Vector3 a, Vector3 b) => new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z));
     public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
     {
         Vector3 d = target - current;
@@ -69,12 +59,6 @@ public struct Vector3
     }
     public static Vector3 Project(Vector3 v, Vector3 n) { float sq = n.sqrMagnitude; return sq < 1e-15f ? zero : n * (Dot(v, n) / sq); }
     public static Vector3 ProjectOnPlane(Vector3 v, Vector3 planeNormal) => v - Project(v, planeNormal);
-    public static float Angle(Vector3 from, Vector3 to)
-    {
-        float d = Mathf.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-        return d < 1e-15f ? 0 : Mathf.Acos(Mathf.Clamp(Dot(from, to) / d, -1, 1)) * Mathf.Rad2Deg;
-    }
-    public static Vector3 ClampMagnitude(Vector3 v, float max) => v.sqrMagnitude > max * max ? v.normalized * max : v;
     // Spherical between the directions, linear between the lengths.
     public static Vector3 Slerp(Vector3 a, Vector3 b, float t)
     {
@@ -177,17 +161,7 @@ public struct Quaternion
         }
         return Mix(a, wa, b, wb);
     }
-    public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-    {
-        t = Mathf.Clamp01(t);
-        return Mix(a, 1 - t, b, Dot(a, b) < 0 ? -t : t);
-    }
     static Quaternion Mix(Quaternion a, float wa, Quaternion b, float wb) => new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb).normalized;
-    public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-    {
-        float a = Angle(from, to);
-        return a == 0 ? to : SlerpUnclamped(from, to, Math.Min(1, maxDegreesDelta / a));
-    }
     public Quaternion normalized { get { float m = Mathf.Sqrt(Dot(this, this)); return m < 1e-12f ? identity : new Quaternion(x / m, y / m, z / m, w / m); } }
 
     public override bool Equals(object o) => o is Quaternion q && x == q.x && y == q.y && z == q.z && w == q.w;
@@ -197,38 +171,23 @@ public struct Quaternion
 
 public static class Mathf
 {
-    public const float PI = (float)Math.PI, Deg2Rad = PI / 180f, Rad2Deg = 180f / PI, Epsilon = float.Epsilon, Infinity = float.PositiveInfinity;
+    public const float PI = (float)Math.PI, Deg2Rad = PI / 180f, Rad2Deg = 180f / PI, Epsilon = float.Epsilon;
     public static float Sin(float f) => (float)Math.Sin(f);
     public static float Cos(float f) => (float)Math.Cos(f);
     public static float Tan(float f) => (float)Math.Tan(f);
-    public static float Asin(float f) => (float)Math.Asin(f);
     public static float Acos(float f) => (float)Math.Acos(f);
     public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
     public static float Sqrt(float f) => (float)Math.Sqrt(f);
-    public static float Pow(float f, float p) => (float)Math.Pow(f, p);
     public static float Abs(float f) => Math.Abs(f);
-    public static int Abs(int v) => Math.Abs(v);
-    public static float Min(float a, float b) => a < b ? a : b;
-    public static int Min(int a, int b) => a < b ? a : b;
     public static float Max(float a, float b) => a > b ? a : b;
     public static int Max(int a, int b) => a > b ? a : b;
     public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
-    public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
     public static float Clamp01(float v) => Clamp(v, 0, 1);
     public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-    public static float InverseLerp(float a, float b, float v) => a != b ? Clamp01((v - a) / (b - a)) : 0;
     public static float SmoothStep(float from, float to, float t) { t = Clamp01(t); t = -2 * t * t * t + 3 * t * t; return from + (to - from) * t; }
-    public static float MoveTowards(float current, float target, float maxDelta) =>
-        Math.Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
-    public static float Sign(float f) => f >= 0 ? 1 : -1;
-    public static float Round(float f) => (float)Math.Round(f);
     public static float Floor(float f) => (float)Math.Floor(f);
-    public static float Ceil(float f) => (float)Math.Ceiling(f);
-    public static int RoundToInt(float f) => (int)Math.Round(f);
-    public static int FloorToInt(float f) => (int)Math.Floor(f);
     public static bool Approximately(float a, float b) => Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8);
     public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0, length);
-    public static float DeltaAngle(float current, float target) { float d = Repeat(target - current, 360); return d > 180 ? d - 360 : d; }
 }
 
 public static class Random
@@ -241,7 +200,6 @@ public static class Random
     static float R => Range(-1f, 1f);
     public static Vector3 insideUnitSphere { get { while (true) { var v = new Vector3(R, R, R); if (v.sqrMagnitude <= 1) return v; } } }
     public static Vector2 insideUnitCircle { get { while (true) { Vector3 v = new Vector2(R, R); if (v.sqrMagnitude <= 1) return v; } } }
-    public static Vector3 onUnitSphere { get { while (true) { var v = insideUnitSphere; if (v.sqrMagnitude > 1e-4f) return v.normalized; } } }
     public static Quaternion rotation
     {
         get
@@ -261,14 +219,8 @@ public struct Color
     public static Color green => new Color(0, 1, 0);
     public static Color blue => new Color(0, 0, 1);
     public static Color white => new Color(1, 1, 1);
-    public static Color black => new Color(0, 0, 0);
     public static Color yellow => new Color(1, 0.92156863f, 0.015686275f);
     public static Color magenta => new Color(1, 0, 1);
-    public static Color cyan => new Color(0, 1, 1);
-    public static Color gray => new Color(0.5f, 0.5f, 0.5f);
-    public static Color clear => new Color(0, 0, 0, 0);
-    public static bool operator ==(Color p, Color q) => new Vector3(p.r - q.r, p.g - q.g, p.b - q.b).sqrMagnitude + (p.a - q.a) * (p.a - q.a) < 1e-10f;
-    public static bool operator !=(Color p, Color q) => !(p == q);
     public override bool Equals(object o) => o is Color c && r == c.r && g == c.g && b == c.b && a == c.a;
     public override int GetHashCode() => HashCode.Combine(r, g, b, a);
     public override string ToString() => FormattableString.Invariant($"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})");
@@ -313,11 +265,6 @@ public class AnimationCurve
     }
     public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd) =>
         new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
-    public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-    {
-        float s = timeEnd != timeStart ? (valueEnd - valueStart) / (timeEnd - timeStart) : 0;
-        return new AnimationCurve(new Keyframe(timeStart, valueStart, 0, s), new Keyframe(timeEnd, valueEnd, s, 0));
-    }
     // Cubic Hermite between the keys around time, with their tangents; clamped outside the keys.
     public float Evaluate(float time)
     {

@@ -22,7 +22,6 @@ namespace UnityEngine
         Dictionary<string, bool> bools = new Dictionary<string, bool>();
         internal string state;
         public void SetBool(string name, bool value) => bools[name] = value;
-        public bool GetBool(string name) => bools.TryGetValue(name, out bool value) && value;
         public void Play(string stateName) => state = stateName;
     }
 

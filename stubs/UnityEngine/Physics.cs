@@ -79,21 +79,12 @@ public struct LayerMask
             return l;
         }
     }
-
-    public static int GetMask(params string[] layerNames)
-    {
-        int m = 0;
-        foreach (string n in layerNames) if (NameToLayer(n) is int l && l >= 0) m |= 1 << l;
-        return m;
-    }
 }
 
 public struct RaycastHit
 {
     public Collider collider;
-    public Vector3 point, normal;
-    public float distance;
-    public Transform transform => collider != null ? collider.transform : null;
+    public Vector3 point;
 }
 
 // The other side of a contact.
@@ -142,7 +133,6 @@ public class Rigidbody : Component
 
 public static class Physics
 {
-    public const int IgnoreRaycastLayer = 1 << 2, DefaultRaycastLayers = ~IgnoreRaycastLayer, AllLayers = ~0;
     public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 
     const float Skin = 0.01f, MaxAngularSpeed = 50f;
@@ -170,7 +160,7 @@ public static class Physics
             if (Distance(o, bc, h) <= radius || !RayBox(o, d, bc, h + r, out float t, out Vector3 n) || t > maxDistance) continue;
             maxDistance = t;
             found = true;
-            hitInfo = new RaycastHit { collider = c, distance = t, normal = n, point = o + d * t - n * radius };
+            hitInfo = new RaycastHit { collider = c, point = o + d * t - n * radius };
         }
         return found;
     }
