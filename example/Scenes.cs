@@ -51,7 +51,6 @@ public static class Scenes
 
         S_MainMenu menu = Obj("MainMenu").AddComponent<S_MainMenu>();
         GameObject canvas = Obj("Canvas");
-        Obj("Buttons", canvas.transform);
         menu.blackoutCanvasGroup = Obj("Blackout", canvas.transform).AddComponent<CanvasGroup>();
         menu.cameraTransform = camera.transform;
         menu.cameraPositions = new Transform[3];
@@ -328,7 +327,7 @@ public static class Scenes
         Set(environment, "spawnAreaSize", new Vector3(160, 160, 160));
         SpawnParameters Parameters(GameObject[] prefabsToSpawn) => new SpawnParameters
         {
-            prefabs = prefabsToSpawn, spawnAmount = 4, maxDistanceToShip = 30, minScale = 0.5f, maxScale = 3, mass = 10000, minVelocity = 0.1f, maxVelocity = 1, spawnedElements = new System.Collections.Generic.List<GameObject>()
+            prefabs = prefabsToSpawn, spawnAmount = 4, maxDistanceToShip = 30, minScale = 0.5f, maxScale = 3, mass = 10000, minVelocity = 0.1f, maxVelocity = 1
         };
         environment.spawnParameters_BigAsteroids = Parameters(Prefab("Asteroid_Big"));
         environment.spawnParameters_defaultAsteroids = Parameters(Prefab("Asteroid_Default"));
@@ -336,7 +335,6 @@ public static class Scenes
         environment.spawnParameters_oilAsteroids = Parameters(Prefab("Asteroid_Oil", 0));
         environment.spawnParameters_spaceDebrisAsteroids = Parameters(Prefab("SpaceDebris", -1, true));
         environment.spawnParameters_voidoliteAsteroids = Parameters(Prefab("Asteroid_Voidolite", 2));
-        environment.spawnParameters_voidmites = Parameters(new GameObject[0]);
 
         GameObject voidmite = Obj("Voidmite", prefabs.transform);
         voidmite.layer = enemyLayer;
