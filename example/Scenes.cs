@@ -325,16 +325,16 @@ public static class Scenes
         S_EnvironmentGenerator environment = Obj("EnvironmentGenerator").AddComponent<S_EnvironmentGenerator>();
         environment.environmentContainer = Obj("EnvironmentContainer").transform;
         Set(environment, "spawnAreaSize", new Vector3(160, 160, 160));
-        SpawnParameters Parameters(GameObject[] prefabsToSpawn) => new SpawnParameters
+        SpawnParameters Parameters(GameObject[] prefabsToSpawn, int amount = 4) => new SpawnParameters
         {
-            prefabs = prefabsToSpawn, spawnAmount = 4, maxDistanceToShip = 30, minScale = 0.5f, maxScale = 3, mass = 10000, minVelocity = 0.1f, maxVelocity = 1
+            prefabs = prefabsToSpawn, spawnAmount = amount, maxDistanceToShip = 30, minScale = 0.5f, maxScale = 3, mass = 10000, minVelocity = 0.1f, maxVelocity = 1
         };
         environment.spawnParameters_BigAsteroids = Parameters(Prefab("Asteroid_Big"));
         environment.spawnParameters_defaultAsteroids = Parameters(Prefab("Asteroid_Default"));
         environment.spawnParameters_energyAsteroids = Parameters(Prefab("Asteroid_Energy", 1));
         environment.spawnParameters_oilAsteroids = Parameters(Prefab("Asteroid_Oil", 0));
         environment.spawnParameters_spaceDebrisAsteroids = Parameters(Prefab("SpaceDebris", -1, true));
-        environment.spawnParameters_voidoliteAsteroids = Parameters(Prefab("Asteroid_Voidolite", 2));
+        environment.spawnParameters_voidoliteAsteroids = Parameters(Prefab("Asteroid_Voidolite", 2), 24);
 
         GameObject voidmite = Obj("Voidmite", prefabs.transform);
         voidmite.layer = enemyLayer;

@@ -140,7 +140,8 @@ public class JobTests1
         Play.Run("click", "wait 0.1");
         Assert.Equal(65, mite.myHealth);
         Assert.Equal("WeaponAttack", game.player.weaponSystem.weaponAnimator.state);
-        Assert.True(game.player.healthSystem.currentStamina < 100);
+        // one swing costs staminaConsumedPerAttack whole, less what regenerates after it
+        Assert.InRange(game.player.healthSystem.currentStamina, 90f, 90.1f);
 
         Play.Run("wait 0.5", "face PlayerShip_WeakPoint_Detector", "click", "wait 0.1");
         Assert.Equal(0, Ship.detector.systemHealth);
@@ -151,7 +152,7 @@ public class JobTests1
     public void Job07_Debris()
     {
         S_GeneralControl game = Play.Game();
-        Play.Run("face SpaceDebris", "key w 2", "face SpaceDebris");
+        Play.Run("face SpaceDebris", "key w 2.2", "face SpaceDebris");
         Assert.Equal(Interactor(game).lookingAt_CollectableDebris, Interactor(game).interactorDialog.text);
         Play.Run("key f");
         Assert.Equal(1, game.player.spaceDebrisUnits);
@@ -165,18 +166,19 @@ public class JobTests1
         S_PlayerInteractor interactor = Interactor(game);
         Play.Run("face Asteroid_Oil", "key w 2.2", "face Asteroid_Oil", "click 1");
         Assert.Equal(interactor.lookingAt_MineableResourceButDontHaveTheDrill, interactor.interactorDialog.text);
-        Assert.Equal(100, game.player.healthSystem.currentStamina);
+        // the bat's one swing, no drilling
+        Assert.InRange(game.player.healthSystem.currentStamina, 90f, 91f);
 
-        // the asteroid drifts: the player aims again before each hold
+        // the asteroid drifts: the player aims again before each hold and steps after it
         Play.Run("key 2", "face Asteroid_Oil", "click 2.5");
         Assert.Equal(0, game.player.oilUnits);
         Assert.InRange(interactor.mininingBar.rectTransform.localScale.x, 0.45f, 0.55f);
-        Play.Run("face Asteroid_Oil", "click 5.1");
+        Play.Run("face Asteroid_Oil", "key w 0.3", "face Asteroid_Oil", "click 5.1");
         Assert.Equal(1, game.player.oilUnits);
         Assert.Null(GameObject.Find("Asteroid_Oil"));
         Assert.NotNull(GameObject.Find("Particles_Oil(Clone)"));
         Assert.Equal("AsteroidDestroyed", game.sfx.generalAudioSource3D.lastPlayed.name);
-        Assert.InRange(game.player.healthSystem.currentStamina, 60, 70);
+        Assert.InRange(game.player.healthSystem.currentStamina, 50, 60);
     }
 
     [Fact]

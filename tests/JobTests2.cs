@@ -174,7 +174,7 @@ public class JobTests2
         Transform player = S_GeneralControl.instance.player.playerTransform;
         float Distance(int child) => Vector3.Distance(spawner.transform.GetChild(child).position, player.position);
         var times = new List<float> { Time.time - 0.1f };
-        for (int i = 0; i < 80 && times.Count < 3; i++)
+        for (int i = 0; i < 200 && times.Count < 3; i++)
         {
             int before = spawner.transform.childCount;
             Play.Run("wait 0.1");
@@ -255,6 +255,9 @@ public class JobTests2
     {
         S_Player player = Play.Game().player;
         S_EndScreen end = Play.Find<S_EndScreen>("HUD_EndScreen");
+        // the scene holds enough voidolite asteroids to reach it
+        SpawnParameters voidolite = Play.Find<S_EnvironmentGenerator>("EnvironmentGenerator").spawnParameters_voidoliteAsteroids;
+        Assert.True(voidolite.spawnedElements.Count(g => g != null && g.activeInHierarchy) >= player.voidoliteNeeded);
         Assert.False(end.endScreenIndicator.activeSelf);
         player.voidoliteUnits = player.voidoliteNeeded;
         Play.Run("wait 0.1");

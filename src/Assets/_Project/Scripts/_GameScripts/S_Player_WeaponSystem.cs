@@ -172,7 +172,7 @@ public class S_Player_WeaponSystem : MonoBehaviour
     private void Attack()
     {
         attackCooldown = 0.5f;
-        S_GeneralControl.instance.player.ConsumeStamina(staminaConsumedPerAttack);
+        S_GeneralControl.instance.player.healthSystem.currentStamina -= staminaConsumedPerAttack;
         weaponAnimator.Play("WeaponAttack");
         myAudioSourceSFX.PlayOneShot(attackSound);
     }
