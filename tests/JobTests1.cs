@@ -169,7 +169,7 @@ public class JobTests1
         // the bat's one swing, no drilling
         Assert.InRange(game.player.healthSystem.currentStamina, 90f, 91f);
 
-        // the asteroid drifts: the player aims again before each hold and steps after it
+        // the asteroid drifts: the player aims again before each hold and steps closer before the last
         Play.Run("key 2", "face Asteroid_Oil", "click 2.5");
         Assert.Equal(0, game.player.oilUnits);
         Assert.InRange(interactor.mininingBar.rectTransform.localScale.x, 0.45f, 0.55f);
