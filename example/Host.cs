@@ -29,7 +29,7 @@ public static class Host
         "1" => KeyCode.Alpha1,
         "2" => KeyCode.Alpha2,
         "3" => KeyCode.Alpha3,
-        _ => Enum.Parse<KeyCode>(name.ToUpperInvariant())
+        _ => Enum.TryParse(name, true, out KeyCode key) ? key : KeyCode.None
     };
 
     // one command; returns the state line that follows it
@@ -40,6 +40,7 @@ public static class Host
         switch (words.FirstOrDefault())
         {
             case "key":
+                if (words[1].Split('+').Any(k => Key(k) == KeyCode.None)) return "unknown key: " + line;
                 foreach (string key in words[1].Split('+')) Input.held.Add(Key(key));
                 Frames(Seconds(2));
                 Input.held.Clear();

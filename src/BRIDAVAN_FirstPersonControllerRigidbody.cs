@@ -200,7 +200,7 @@ public class BRIDAVAN_FirstPersonControllerRigidbody : MonoBehaviour
         playerCamera.localRotation = Quaternion.Euler(rotationX, 0, 0);
 
         // Rotación horizontal (cuerpo) con respecto a la normal de la gravedad
-        transform.Rotate(transform.up, mouseX, Space.Self);
+        transform.Rotate(transform.up, mouseX, Space.World);
     }
 
     private void CheckGround()

@@ -27,8 +27,8 @@ public class S_Player_HealthSystem : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        healthBar.SetValue(currentHealth/100);
-        staminaBar.SetValue(currentStamina/ 100);
+        healthBar.SetValue(currentHealth/maxHealth);
+        staminaBar.SetValue(currentStamina/ maxStamina);
 
         if (currentStamina < maxStamina) {
             currentStamina += staminaRestorationRate * Time.deltaTime;

@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -24,5 +26,10 @@ public class JobTests
         Play.Run("key space");
         Assert.True(player.isAlive);
         Assert.Equal(1, Play.Find<CanvasGroup>("HUD_AliveGroup").alpha);
+
+        // a new game leaves no handler of the last one's objects
+        Play.Game();
+        var handlers = (System.Delegate)typeof(S_Player).GetField("OnAliveStatusChanged", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        Assert.Equal(1 + GameObject.all.Count(g => g.GetComponent<S_UIPlayer_DisplayCanvasGroupAliveStatus>() != null), handlers.GetInvocationList().Length);
     }
 }

@@ -62,6 +62,14 @@ public class JobTests1
         Play.Run("wait 1");
         Assert.InRange(body.position.y, -0.02f, 0.02f);
         Assert.True(game.s_firstPersonController.isGrounded);
+        Assert.StartsWith("unknown key", Host.Run("key escape"));
+
+        // tilted with the ship's gravity, the mouse turns the body about its own up
+        game.s_ShipController.playerShipModel.transform.rotation = Quaternion.Euler(0, 0, 30);
+        Play.Run("wait 1");
+        Vector3 up = body.up;
+        Play.Run("look 45 0");
+        Assert.True(Vector3.Distance(up, body.up) < 0.01f);
     }
 
     [Fact]

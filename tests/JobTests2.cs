@@ -158,11 +158,14 @@ public class JobTests2
         Assert.Same(mite.clip_ReceiveDamage, mite.audioSource.lastPlayed);
         Assert.True(mite.GetComponent<Rigidbody>().linearVelocity.z > 7);
 
-        mite.TakeDamage(70, Vector3.forward);
+        // down to exactly zero: dead, and it stays so
+        mite.TakeDamage(65, Vector3.forward);
         Assert.False(mite.isAlive);
         Assert.Same(mite.clip_Dead, mite.audioSource.lastPlayed);
         Assert.Contains(GameObject.all, g => g.name == "Particles_Voidmite(Clone)" && g.activeInHierarchy);
-        Play.Run("wait 1.1");
+        Play.Run("wait 0.1");
+        Assert.Equal("Dead", State(mite));
+        Play.Run("wait 1");
         Assert.True(mite == null);
     }
 
@@ -173,6 +176,11 @@ public class JobTests2
         S_EnemySpawner spawner = Play.Find<S_EnemySpawner>("EnemySpawner");
         Transform player = S_GeneralControl.instance.player.playerTransform;
         float Distance(int child) => Vector3.Distance(spawner.transform.GetChild(child).position, player.position);
+        void OffScreen(int child)
+        {
+            Vector3 v = Camera.main.WorldToViewportPoint(spawner.transform.GetChild(child).position);
+            Assert.False(v.x >= 0 && v.x <= 1 && v.y >= 0 && v.y <= 1 && v.z >= 0);
+        }
         var times = new List<float> { Time.time - 0.1f };
         for (int i = 0; i < 200 && times.Count < 3; i++)
         {
@@ -181,6 +189,7 @@ public class JobTests2
             if (spawner.transform.childCount == before) continue;
             times.Add(Time.time);
             Assert.InRange(Distance(before), 7.8f, 25.2f);
+            OffScreen(before);
         }
         Assert.Equal(3, times.Count);
         Assert.All(times.Zip(times.Skip(1), (a, b) => b - a), dt => Assert.True(dt >= 1.9f));
@@ -189,7 +198,11 @@ public class JobTests2
         {
             int before = spawner.transform.childCount;
             spawner.ForceSpawn();
-            if (spawner.transform.childCount > before) Assert.InRange(Distance(before), 8, 25);
+            if (spawner.transform.childCount == before) continue;
+            // where the spawner searched: off screen, on the player's plane
+            Assert.InRange(Distance(before), 8, 25);
+            OffScreen(before);
+            Assert.Equal(player.position.y, spawner.transform.GetChild(before).position.y, 3);
         }
         Assert.Equal(10, spawner.transform.childCount);
         spawner.ClearAllEnemies();
@@ -220,7 +233,7 @@ public class JobTests2
                 Assert.InRange(t.localScale.x, parameters.minScale, parameters.maxScale);
                 Assert.True(t.localScale == Vector3.one * t.localScale.x && t.rotation != Quaternion.identity);
                 Assert.InRange(body.linearVelocity.magnitude, parameters.minVelocity - 0.001f, parameters.maxVelocity + 0.001f);
-                Assert.Equal(parameters.mass, body.mass);
+                Assert.Equal(parameters.mass * t.localScale.x, body.mass, 3);
                 positions[element] = t.position;
             }
         }
@@ -423,7 +436,8 @@ public class JobTests2
         M_Voidmite inside = Spawn(new Vector3(-20, 1, 2));
         Play.Run("wait 0.1");
         Assert.True(inside.currentChasingTarget.CompareTag("WeakPoint"));
-        Assert.NotEqual("PlayerShip_WeakPoint_Thruster", inside.currentChasingTarget.name);
+        // the nearest alive one
+        Assert.Equal("PlayerShip_WeakPoint_Detector", inside.currentChasingTarget.name);
 
         GoOut(game);
         M_Voidmite outside = Spawn(game.s_firstPersonController.transform.position + new Vector3(0, 0.3f, -3));

@@ -18,6 +18,7 @@ public class S_PlayerShip_Door : MonoBehaviour
     private Vector3 rightDoorClosed;
     private bool isOpen;
     private Coroutine doorCoroutine;
+    private Coroutine closeCoroutine;
     public bool skipSoundForFollowingStateChange;
 
     void Start()
@@ -54,6 +55,8 @@ public class S_PlayerShip_Door : MonoBehaviour
         // Stop any existing door movement
         if (doorCoroutine != null)
             StopCoroutine(doorCoroutine);
+        if (closeCoroutine != null)
+            StopCoroutine(closeCoroutine);
 
         doorCoroutine = StartCoroutine(MoveDoorParts(isOpen));
     }
@@ -69,7 +72,9 @@ public class S_PlayerShip_Door : MonoBehaviour
         if (!other.CompareTag("Player") || !isOpen)
             return;
         
-        StartCoroutine(CloseDoorAfterDelay());
+        if (closeCoroutine != null)
+            StopCoroutine(closeCoroutine);
+        closeCoroutine = StartCoroutine(CloseDoorAfterDelay());
     }
 
     private IEnumerator CloseDoorAfterDelay()
@@ -79,6 +84,8 @@ public class S_PlayerShip_Door : MonoBehaviour
         if (isOpen)
         {
             isOpen = false;
+            if (doorCoroutine != null)
+                StopCoroutine(doorCoroutine);
             doorCoroutine = StartCoroutine(MoveDoorParts(false));
         }
     }

@@ -19,6 +19,11 @@ public class S_UIPlayer_DisplayCanvasGroupAliveStatus : MonoBehaviour
         AliveStatusChanged(S_GeneralControl.instance.player.isAlive);
     }
 
+    void OnDestroy()
+    {
+        S_Player.OnAliveStatusChanged -= AliveStatusChanged;
+    }
+
     void AliveStatusChanged(bool newState)
     {
         if (myCanvasGroup == null)

@@ -77,9 +77,10 @@ public class S_EnemySpawner : MonoBehaviour
         // Find valid spawn position
         Vector3? spawnPosition = FindValidSpawnPosition();
 
-        // Spawn the enemy
+        // Spawn the enemy, anywhere in range if no off-screen position was found
         float randomDistance = Random.Range(minSpawnDistanceFromPlayer, maxSpawnDistanceFromPlayer);
-        spawnPosition = playerTransform.position + Random.insideUnitSphere.normalized * randomDistance;
+        if (spawnPosition == null)
+            spawnPosition = playerTransform.position + Random.insideUnitSphere.normalized * randomDistance;
 
         GameObject newEnemy = Instantiate(enemyPrefab, spawnPosition.Value, Quaternion.identity, transform);
         spawnedEnemies.Add(newEnemy);
@@ -100,8 +101,8 @@ public class S_EnemySpawner : MonoBehaviour
                 Mathf.Sin(randomAngle)
             ) * randomDistance;
 
-            // For 3D space spawning (including vertical variety)
-            Vector3 randomPosition = playerTransform.position + Random.insideUnitSphere * randomDistance;
+            // On that circle, at the spawn distance
+            Vector3 randomPosition = playerTransform.position + randomOffset;
             randomPosition.y = playerTransform.position.y; // Keep on same horizontal plane as player
 
             // Check if position is off-screen (if option enabled)
@@ -116,6 +117,7 @@ public class S_EnemySpawner : MonoBehaviour
                 }
             }
 
+            return randomPosition;
         }
 
         return null;

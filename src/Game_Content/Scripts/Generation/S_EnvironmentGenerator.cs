@@ -118,7 +118,7 @@ public class S_EnvironmentGenerator : MonoBehaviour
             if (rb != null)
             {
                 rb.useGravity = false;
-                rb.mass = parameters.mass * transform.localScale.x;
+                rb.mass = parameters.mass * randomScale;
                 Vector3 randomDirection = Random.insideUnitSphere.normalized;
                 float randomSpeed = Random.Range(parameters.minVelocity, parameters.maxVelocity);
                 rb.linearVelocity = randomDirection * randomSpeed;

@@ -95,7 +95,7 @@ public class M_Voidmite : MonoBehaviour
             attackDistance = attackDistanceToShip;
 
             var sortedEnemyTargets =
-                S_PlayerShip.instance.enemyTargets.OrderByDescending(obj => Vector3.Distance(obj.GetPosition(), transform.position)).ToList();
+                S_PlayerShip.instance.enemyTargets.OrderBy(obj => Vector3.Distance(obj.GetPosition(), transform.position)).ToList();
 
             foreach (IEnemyTarget target in sortedEnemyTargets)
             {
@@ -445,7 +445,7 @@ public class M_Voidmite : MonoBehaviour
         myHealth -= amount;
 
         {
-            if (myHealth < 0)
+            if (myHealth <= 0)
             {
                 healthBar.DisableBar();
                 CreatureDead();
@@ -459,7 +459,7 @@ public class M_Voidmite : MonoBehaviour
 
         // iniciar estado Recoil con recoil direction
         recoilDirection = hitDirection.normalized;
-        ChangeState(SkullState.Recoil);
+        if (isAlive) ChangeState(SkullState.Recoil);
     }
 
     public float DealDamage(float d)
