@@ -40,8 +40,9 @@ public static class Host
         switch (words.FirstOrDefault())
         {
             case "key":
-                if (words[1].Split('+').Any(k => Key(k) == KeyCode.None)) return "unknown key: " + line;
-                foreach (string key in words[1].Split('+')) Input.held.Add(Key(key));
+                KeyCode[] keys = words[1].Split('+').Select(Key).ToArray();
+                if (keys.Contains(KeyCode.None)) return "unknown key: " + line;
+                foreach (KeyCode key in keys) Input.held.Add(key);
                 Frames(Seconds(2));
                 Input.held.Clear();
                 Frames(FrameTime);

@@ -83,10 +83,7 @@ public class S_PlayerShip_Door : MonoBehaviour
         
         if (isOpen)
         {
-            isOpen = false;
-            if (doorCoroutine != null)
-                StopCoroutine(doorCoroutine);
-            doorCoroutine = StartCoroutine(MoveDoorParts(false));
+            SetDoorState(false);
         }
     }
 
