@@ -1,5 +1,6 @@
 using UnityEngine;
 
+// A mineable asteroid placed in the scene, not spawned by the generator: it sets itself adrift
 public class M_Asteroid : MonoBehaviour
 {
     private Rigidbody myRigidbody;
