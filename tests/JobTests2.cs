@@ -386,7 +386,7 @@ public class JobTests2
             weakPoint.DealDamage(15);
             Assert.Equal(0, weakPoint.GetStatus());
         }
-        Assert.False(ship.detector.IsSystemRead() || ship.thrusters.IsSystemRead() || ship.electricGenerator.IsSystemRead() || ship.HasElectricity());
+        Assert.False(ship.detector.IsSystemReady() || ship.thrusters.IsSystemReady() || ship.electricGenerator.IsSystemReady() || ship.HasElectricity());
     }
 
     [Fact]

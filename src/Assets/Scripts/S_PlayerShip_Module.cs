@@ -25,7 +25,7 @@ public class S_PlayerShip_Module : MonoBehaviour
         moduleEnabled = state;
     }
 
-    public bool IsSystemRead()
+    public bool IsSystemReady()
     {
         return systemHealth > 0 && moduleEnabled;
     }

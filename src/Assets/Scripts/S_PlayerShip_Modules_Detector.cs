@@ -48,7 +48,7 @@ public class S_PlayerShip_Modules_Detector : MonoBehaviour
         moduleEnabled = state;
     }
 
-    public bool IsSystemRead()
+    public bool IsSystemReady()
     {
         return systemHealth > 0 && moduleEnabled;
     }

@@ -2,6 +2,6 @@ public class S_PlayerShip_Modules_ElectricGenerator : S_PlayerShip_Module
 {
     public bool HasElectricity()
     {
-        return IsSystemRead();
+        return IsSystemReady();
     }
 }

@@ -15,7 +15,7 @@ public class S_ShipController : MonoBehaviour
         bool shipMode = S_GeneralControl.instance.currentControlMode == S_GeneralControl.CurrentControlMode.Ship;
         shipCamera.SetActive(shipMode);
 
-        if (shipMode && S_PlayerShip.instance.thrusters.IsSystemRead() && S_PlayerShip.instance.HasElectricity())
+        if (shipMode && S_PlayerShip.instance.thrusters.IsSystemReady() && S_PlayerShip.instance.HasElectricity())
         {
             playerShip.transform.position += playerShip.transform.forward * Input.GetAxis("Vertical") * moveSpeed * Time.deltaTime;
             playerShip.transform.Rotate(Vector3.up, Input.GetAxis("Mouse X") * mouseSensitivity);

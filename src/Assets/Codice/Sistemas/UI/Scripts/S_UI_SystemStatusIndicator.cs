@@ -19,13 +19,13 @@ public class S_UI_SystemStatusIndicator : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (S_PlayerShip.instance.electricGenerator.IsSystemRead()) { imageGenerator.color = enabledColor; }
+        if (S_PlayerShip.instance.electricGenerator.IsSystemReady()) { imageGenerator.color = enabledColor; }
         else { imageGenerator.color = disabledColor; }
 
-        if (S_PlayerShip.instance.thrusters.IsSystemRead()) { imageThruster.color = enabledColor; }
+        if (S_PlayerShip.instance.thrusters.IsSystemReady()) { imageThruster.color = enabledColor; }
         else { imageThruster.color = disabledColor; }
 
-        if (S_PlayerShip.instance.detector.IsSystemRead()) { imageDetector.color = enabledColor; }
+        if (S_PlayerShip.instance.detector.IsSystemReady()) { imageDetector.color = enabledColor; }
         else { imageDetector.color = disabledColor; }
     }
 }
