@@ -66,7 +66,7 @@ public class S_PlayerShip_Modules_OilStation : MonoBehaviour
             oilStationAudioSourceMachineLoop.Stop();
         }
 
-        oilToConsumeBar.SetValue((float)oilToConsume / (float)maxOilProduction);
+        oilToConsumeBar.SetValue((float)oilToConsume / maxOilProduction);
 
     }
 

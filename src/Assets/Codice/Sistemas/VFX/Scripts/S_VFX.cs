@@ -15,28 +15,28 @@ public class S_VFX : MonoBehaviour
 
     public void AsteroidDestroyed_Oil(Vector3 position)
     {
-        GameObject clone = Instantiate(prefab_ParticlesOil) as GameObject;
+        GameObject clone = Instantiate(prefab_ParticlesOil);
         clone.SetActive(true);
         clone.transform.position = position;
     }
 
     public void VoidmiteKilled(Vector3 position)
     {
-        GameObject clone = Instantiate(prefab_ParticlesVoidmite) as GameObject;
+        GameObject clone = Instantiate(prefab_ParticlesVoidmite);
         clone.SetActive(true);
         clone.transform.position = position;
     }
 
     public void AsteroidDestroyed_Energy(Vector3 position)
     {
-        GameObject clone = Instantiate(prefab_ParticlesEnergy) as GameObject;
+        GameObject clone = Instantiate(prefab_ParticlesEnergy);
         clone.SetActive(true);
         clone.transform.position = position;
     }
 
     public void AsteroidDestroyed_Voidolite(Vector3 position)
     {
-        GameObject clone = Instantiate(prefab_ParticlesVoidolite) as GameObject;
+        GameObject clone = Instantiate(prefab_ParticlesVoidolite);
         clone.SetActive(true);
         clone.transform.position = position;
     }
