@@ -105,10 +105,10 @@ public class BRIDAVAN_FirstPersonControllerRigidbodyInSpace : MonoBehaviour, IEn
 
             if (distanceToTargetNormalPos < 1f)
             {
-                S_GeneralControl.instance.s_firstPersonController.playerCamera.transform.localPosition = Vector3.MoveTowards(S_GeneralControl.instance.s_firstPersonController.playerCamera.transform.localPosition, Vector3.up * 1.4f, 3f * Time.deltaTime);
+                S_GeneralControl.instance.s_firstPersonController.playerCamera.transform.localPosition = Vector3.MoveTowards(S_GeneralControl.instance.s_firstPersonController.playerCamera.transform.localPosition, Vector3.up * S_GeneralControl.instance.s_firstPersonController.cameraHeight, 3f * Time.deltaTime);
             }
 
-            if (distanceToTargetNormalPos < 0.15f && Vector3.Distance(S_GeneralControl.instance.s_firstPersonController.playerCamera.transform.localPosition, Vector3.up * 1.4f)<0.1f)
+            if (distanceToTargetNormalPos < 0.15f && Vector3.Distance(S_GeneralControl.instance.s_firstPersonController.playerCamera.transform.localPosition, Vector3.up * S_GeneralControl.instance.s_firstPersonController.cameraHeight)<0.1f)
             {
                 salir = true;
             }

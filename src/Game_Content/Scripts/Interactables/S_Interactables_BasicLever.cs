@@ -43,15 +43,15 @@ public class S_Interactables_BasicLever : MonoBehaviour, IInteractable
 
         if(leverInitialState == false)
         {
-            rotationLever.Rotate(Vector3.up*-180);
+            rotationLever.Rotate(Vector3.up*-maxAngle);
 
             localOffEulers = rotationLever.localEulerAngles;
         }
         else
         {
-            rotationLever.Rotate(Vector3.up * -180);
+            rotationLever.Rotate(Vector3.up * -maxAngle);
             localOffEulers = rotationLever.localEulerAngles;
-            rotationLever.Rotate(Vector3.up * 180);
+            rotationLever.Rotate(Vector3.up * maxAngle);
         }
     }
 
@@ -112,7 +112,7 @@ public class S_Interactables_BasicLever : MonoBehaviour, IInteractable
         if (rotationOn) axis = Vector3.up;
         else axis = Vector3.down;
 
-        while (rotatedAngle < 180f)
+        while (rotatedAngle < maxAngle)
         {
             // Calculate rotation for this frame
             float angleThisFrame = -angularSpeed * Time.deltaTime;
@@ -127,7 +127,7 @@ public class S_Interactables_BasicLever : MonoBehaviour, IInteractable
         }
 
         // Ensure exact final angle
-        rotationLever.Rotate(-axis * (180f - rotatedAngle));
+        rotationLever.Rotate(-axis * (maxAngle - rotatedAngle));
         if (rotationOn) rotationLever.localEulerAngles = localOnEulers;
         else rotationLever.localEulerAngles = localOffEulers;
 
