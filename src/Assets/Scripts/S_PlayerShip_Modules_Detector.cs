@@ -58,14 +58,14 @@ public class S_PlayerShip_Modules_Detector : MonoBehaviour
 
     public void DealDamage(float damage)
     {
-        float wasAlive = systemHealth;
+        float previousHealth = systemHealth;
 
         systemHealth -= damage;
 
         if (systemHealth < 0)
         {
             systemHealth = 0;
-            if (wasAlive > 0)
+            if (previousHealth > 0)
             {
                 SystemBroke();
             }

@@ -370,8 +370,7 @@ public class M_Voidmite : MonoBehaviour
     {
         Vector2 randomCircle = Random.insideUnitCircle * wanderRadius;
         Vector3 randomOffset = Random.insideUnitSphere * wanderRadius;
-        Vector3 validPosition = startPosition + randomOffset;
-        wanderTarget = validPosition;
+        wanderTarget = startPosition + randomOffset;
     }
 
     private void LookAtTarget(Vector3 target)
@@ -444,17 +443,15 @@ public class M_Voidmite : MonoBehaviour
     {
         myHealth -= amount;
 
+        if (myHealth <= 0)
         {
-            if (myHealth <= 0)
-            {
-                healthBar.DisableBar();
-                CreatureDead();
-            }
-            else
-            {
-                audioSource.PlayOneShot(clip_ReceiveDamage);
-                healthBar.SetValue(myHealth / 100f);
-            }
+            healthBar.DisableBar();
+            CreatureDead();
+        }
+        else
+        {
+            audioSource.PlayOneShot(clip_ReceiveDamage);
+            healthBar.SetValue(myHealth / 100f);
         }
 
         // iniciar estado Recoil con recoil direction
