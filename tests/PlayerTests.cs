@@ -2,13 +2,13 @@ using UnityEngine;
 using UnityEngine.Audio;
 using Xunit;
 
-public class JobTests1
+public class PlayerTests
 {
     static S_PlayerShip Ship => S_PlayerShip.instance;
     static S_PlayerInteractor Interactor(S_GeneralControl game) => game.player.GetComponent<S_PlayerInteractor>();
 
     [Fact]
-    public void Job01_MainMenu()
+    public void MainMenu()
     {
         Host.Start(0);
         S_MainMenu menu = Host.FindMenu();
@@ -35,7 +35,7 @@ public class JobTests1
     }
 
     [Fact]
-    public void Job03_Walking()
+    public void Walking()
     {
         S_GeneralControl game = Play.Game();
         Transform body = game.s_firstPersonController.transform;
@@ -73,7 +73,7 @@ public class JobTests1
     }
 
     [Fact]
-    public void Job04_OutAndBack()
+    public void OutAndBack()
     {
         S_GeneralControl game = Play.Game();
         Transform body = game.s_firstPersonController.transform;
@@ -104,7 +104,7 @@ public class JobTests1
     }
 
     [Fact]
-    public void Job05_Tools()
+    public void Tools()
     {
         S_GeneralControl game = Play.Game();
         S_Player_WeaponSystem tools = game.player.weaponSystem;
@@ -139,7 +139,7 @@ public class JobTests1
     }
 
     [Fact]
-    public void Job06_Bat()
+    public void Bat()
     {
         S_GeneralControl game = Play.Game();
         Play.Find<S_EnemySpawner>("EnemySpawner").ForceSpawn();
@@ -157,7 +157,7 @@ public class JobTests1
     }
 
     [Fact]
-    public void Job07_Debris()
+    public void Debris()
     {
         S_GeneralControl game = Play.Game();
         Play.Run("face SpaceDebris", "key w 2.2", "face SpaceDebris");
@@ -168,7 +168,7 @@ public class JobTests1
     }
 
     [Fact]
-    public void Job08_Mining()
+    public void Mining()
     {
         S_GeneralControl game = Play.Game();
         S_PlayerInteractor interactor = Interactor(game);
@@ -190,7 +190,7 @@ public class JobTests1
     }
 
     [Fact]
-    public void Job09_OilStation()
+    public void OilStation()
     {
         S_GeneralControl game = Play.Game();
         S_PlayerShip_Modules_OilStation station = Ship.oilStation;
@@ -217,7 +217,7 @@ public class JobTests1
     }
 
     [Fact]
-    public void Job10_Generator()
+    public void Generator()
     {
         S_GeneralControl game = Play.Game();
         game.player.energyUnits = 2;
@@ -229,7 +229,7 @@ public class JobTests1
     }
 
     [Fact]
-    public void Job11_Repair()
+    public void Repair()
     {
         S_GeneralControl game = Play.Game();
         game.player.spaceDebrisUnits = 1;

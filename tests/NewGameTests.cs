@@ -3,10 +3,10 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class JobTests
+public class NewGameTests
 {
     [Fact]
-    public void Job02_NewGameAndRespawn()
+    public void NewGameAndRespawn()
     {
         S_GeneralControl game = Play.Game();
         S_Player player = game.player;

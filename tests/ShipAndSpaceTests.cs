@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using Xunit;
 using Mode = S_GeneralControl.CurrentControlMode;
 
-public class JobTests2
+public class ShipAndSpaceTests
 {
     static string State(M_Voidmite mite) => typeof(M_Voidmite).GetField("currentState", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mite).ToString();
 
@@ -30,7 +30,7 @@ public class JobTests2
     }
 
     [Fact]
-    public void Job12_Levers()
+    public void Levers()
     {
         S_GeneralControl game = Play.Game();
         S_PlayerShip_Modules_Thrusters thrusters = S_PlayerShip.instance.thrusters;
@@ -56,7 +56,7 @@ public class JobTests2
     }
 
     [Fact]
-    public void Job13_Detector()
+    public void Detector()
     {
         Play.Game();
         S_PlayerShip_Modules_Detector detector = S_PlayerShip.instance.detector;
@@ -80,7 +80,7 @@ public class JobTests2
     }
 
     [Fact]
-    public void Job14_Hud()
+    public void Hud()
     {
         S_GeneralControl game = Play.Game();
         S_Player player = game.player;
@@ -124,7 +124,7 @@ public class JobTests2
     }
 
     [Fact]
-    public void Job15_Voidmites()
+    public void Voidmites()
     {
         Play.Game();
         M_Voidmite mite = Spawn(new Vector3(0, 1, 40));
@@ -170,7 +170,7 @@ public class JobTests2
     }
 
     [Fact]
-    public void Job16_EnemySpawner()
+    public void EnemySpawner()
     {
         Play.Game(voidmites: true);
         S_EnemySpawner spawner = Play.Find<S_EnemySpawner>("EnemySpawner");
@@ -211,7 +211,7 @@ public class JobTests2
     }
 
     [Fact]
-    public void Job17_Environment()
+    public void Environment()
     {
         Play.Game();
         S_EnvironmentGenerator environment = Play.Find<S_EnvironmentGenerator>("EnvironmentGenerator");
@@ -249,7 +249,7 @@ public class JobTests2
     }
 
     [Fact]
-    public void Job18_HealthAndStaminaRegenerate()
+    public void HealthAndStaminaRegenerate()
     {
         S_Player player = Play.Game().player;
         S_Player_HealthSystem health = player.healthSystem;
@@ -264,7 +264,7 @@ public class JobTests2
     }
 
     [Fact]
-    public void Job19_EndScreen()
+    public void EndScreen()
     {
         S_Player player = Play.Game().player;
         S_EndScreen end = Play.Find<S_EndScreen>("HUD_EndScreen");
@@ -281,7 +281,7 @@ public class JobTests2
     }
 
     [Fact]
-    public void Job20_ShipMode()
+    public void ShipMode()
     {
         S_GeneralControl game = Play.Game();
         S_ShipController ship = game.s_ShipController;
@@ -315,7 +315,7 @@ public class JobTests2
     }
 
     [Fact]
-    public void Job21_Doors()
+    public void Doors()
     {
         S_GeneralControl game = Play.Game();
         Transform left = GameObject.Find("PlayerShip_Door_InsideShip_Left").transform, right = GameObject.Find("PlayerShip_Door_InsideShip_Right").transform;
@@ -347,7 +347,7 @@ public class JobTests2
     }
 
     [Fact]
-    public void Job22_Utils()
+    public void Utils()
     {
         Assert.Equal(new Vector3(1, 0, 1), BRIDAVAN_Utils.PuntoInterseccion(Vector3.zero, new Vector3(1, 0, 1), new Vector3(2, 0, 0), new Vector3(-1, 0, 1)));
         Assert.Equal(new Vector3(3, 0, 1), BRIDAVAN_Utils.PuntoInterseccion(new Vector3(0, 0, 1), Vector3.right, new Vector3(3, 0, -2), Vector3.forward));
